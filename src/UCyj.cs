@@ -95,7 +95,8 @@ namespace UFIDA.U8.Portal.GuaZhangQueR
             this.dgv_update.Controls.Add(dtp);
             dtp.Visible = false;
             dtp.Format = DateTimePickerFormat.Custom;
-            dtp.TextChanged += new EventHandler(dtp_TextChange);
+            dtp.CustomFormat = "yyyy-MM-dd";
+            dtp.ValueChanged += new EventHandler(dtp_TextChange);
         }
 
         /// <summary>
