@@ -198,9 +198,9 @@ namespace UFIDA.U8.Portal.GuaZhangQueR
         {
             ComboBox cb = sender as ComboBox;
             int index = cb.SelectedIndex;
-            // Index 0 ("全部") and -1 (no selection) return early, so GysCode keeps its previous
-            // value rather than resetting to empty.
-            if (index <= 0 || index > cb.Items.Count)
+            // -1 (no selection) returns early; index 0 ("全部") has the empty code, which clears
+            // the choice.
+            if (index < 0 || index > cb.Items.Count)
             {
                 return;
             }
@@ -213,7 +213,7 @@ namespace UFIDA.U8.Portal.GuaZhangQueR
         {
             ComboBox cb = sender as ComboBox;
             int index = cb.SelectedIndex;
-            if (index <= 0 || index > cb.Items.Count)
+            if (index < 0 || index > cb.Items.Count)
             {
                 return;
             }
@@ -344,14 +344,14 @@ namespace UFIDA.U8.Portal.GuaZhangQueR
             new SqlParameter("@csup_id",SqlDbType.VarChar,30),
             new SqlParameter("@csup_ids",SqlDbType.VarChar,30)
         };
-            // Only the date range is passed. The text filters are sent empty, so the supplier
-            // selections do not affect the query.
+            // The date range and the vendor range (CbGys to CbGys2) are passed; the text filters
+            // are sent empty.
             pms[0].Value = this.startTime.Value;
             pms[1].Value = this.endTime.Value;
             pms[2].Value = "";
             pms[3].Value = "";
-            pms[4].Value = "";
-            pms[5].Value = "";
+            pms[4].Value = GysCode;
+            pms[5].Value = GysCode1;
 
             return SqlHelper.ExecuteProcCommand("uj_Funding_plan_mark", pms);
         }

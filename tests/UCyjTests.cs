@@ -181,6 +181,23 @@ namespace GuaZhangQueR.Tests
         }
 
         [Fact]
+        public void VendorChoicesNarrowTheQuery()
+        {
+            Plan(261, "01001", "2003-08-05");
+            Plan(262, "01002", "2003-08-06");
+            Plan(263, "02001", "2003-08-07");
+            Open();
+            ComboBox from = Get<ComboBox>("CbGys"), to = Get<ComboBox>("CbGys2");
+            from.SelectedIndex = from.FindStringExact("上海宏达机电有限公司");
+            to.SelectedIndex = to.FindStringExact("上海宏达机电有限公司");
+            Assert.Equal(1, Query(2003, 8).RowCount - 1);
+            to.SelectedIndex = 0;
+            Assert.Equal(2, Query(2003, 8).RowCount - 1);
+            from.SelectedIndex = 0;
+            Assert.Equal(3, Query(2003, 8).RowCount - 1);
+        }
+
+        [Fact]
         public void ReadConfigReadsColumns()
         {
             Open();
