@@ -26,14 +26,13 @@ namespace GuaZhangQueR.Tests
             form.Dispose();
         }
 
-        UCyj Open(UCyj control = null)
+        void Open(UCyj control = null)
         {
             uc = control ?? new UCyj("Provider=SQLOLEDB;" + StandIn.Connection, "demo", DateTime.Now);
             uc.Dock = DockStyle.Fill;
             form.Controls.Add(uc);
             form.Show();
             Application.DoEvents();
-            return uc;
         }
 
         T Get<T>(string name) where T : Control
@@ -50,6 +49,14 @@ namespace GuaZhangQueR.Tests
         {
             SqlHelper.ExecuteCommand(StandIn.Connection, "insert into uj_Funding_plan_auto (id, cVenCode, dPlanDate, iPlanMoney, tzdate) values ("
                 + id + ", '" + vendor + "', '" + date + "', 1000, " + (tzdate == null ? "null" : "'" + tzdate + "'") + ")");
+        }
+
+        /// <summary>Opens the control on one plan of vendor 01001, dated in the given month of 2003.</summary>
+        DataGridView OpenOn(int id, int month, string tzdate = null)
+        {
+            Plan(id, "01001", "2003-" + month.ToString("00") + "-05", tzdate);
+            Open();
+            return Query(2003, month);
         }
 
         DataGridView Query(int year, int month)
@@ -101,7 +108,8 @@ namespace GuaZhangQueR.Tests
             Plan(201, "01001", "2003-01-05");
             Plan(202, "01002", "2003-01-20");
             Plan(203, "01001", "2003-02-01");
-            DataGridView grid = Open() == null ? null : Query(2003, 1);
+            Open();
+            DataGridView grid = Query(2003, 1);
             Assert.Equal(new[] { "201", "202" }, grid.Rows.Cast<DataGridViewRow>().Where(r => !r.IsNewRow).Select(r => r.Cells["id"].Value.ToString()));
             Assert.Equal(new[] { "调整日期", "调整金额" }, grid.Columns.Cast<DataGridViewColumn>().Where(c => !c.ReadOnly).Select(c => c.Name));
         }
@@ -109,9 +117,7 @@ namespace GuaZhangQueR.Tests
         [Fact]
         public void EditedRowsAreSavedAndReloaded()
         {
-            Plan(211, "01001", "2003-03-05");
-            Open();
-            DataGridView grid = Query(2003, 3);
+            DataGridView grid = OpenOn(211, 3);
             grid["调整金额", 0].Value = "88.5";
             grid["调整日期", 0].Value = "2003-03-09";
             Assert.Equal("211", uc.listupdates.Last().id);
@@ -125,9 +131,7 @@ namespace GuaZhangQueR.Tests
         [Fact]
         public void BadValuesAreNotQueued()
         {
-            Plan(221, "01001", "2003-04-05");
-            Open();
-            DataGridView grid = Query(2003, 4);
+            DataGridView grid = OpenOn(221, 4);
             Assert.Equal("日期输入不正确", MessageOf(() => grid["调整日期", 0].Value = "2003-13-45"));
             grid["调整日期", 0].Value = "";
             uc.listupdates.Clear();
@@ -138,9 +142,7 @@ namespace GuaZhangQueR.Tests
         [Fact]
         public void SaveWithNothingQueuedWritesNothing()
         {
-            Plan(231, "01001", "2003-05-05", "2003-05-10");
-            Open();
-            Query(2003, 5);
+            OpenOn(231, 5, "2003-05-10");
             Assert.Equal("没有要更改的数据", MessageOf(() => Get<Button>("btn_save").PerformClick()));
             Assert.Equal("2003-05-10", Saved(231, "tzdate"));
         }
@@ -148,9 +150,7 @@ namespace GuaZhangQueR.Tests
         [Fact]
         public void ClearDateEmptiesTheCellAndSavesNull()
         {
-            Plan(241, "01001", "2003-06-05", "2003-06-10");
-            Open();
-            DataGridView grid = Query(2003, 6);
+            DataGridView grid = OpenOn(241, 6, "2003-06-10");
             int col = grid.Columns["调整日期"].Index;
             typeof(DataGridView).GetMethod("OnCellMouseDown", Hidden).Invoke(grid, new object[] {
                 new DataGridViewCellMouseEventArgs(col, 0, 5, 5, new MouseEventArgs(MouseButtons.Right, 1, 5, 5, 0)) });
@@ -166,9 +166,7 @@ namespace GuaZhangQueR.Tests
         [Fact]
         public void PickerWritesPickedDateIntoCell()
         {
-            Plan(251, "01001", "2003-07-05", "2003-07-10");
-            Open();
-            DataGridView grid = Query(2003, 7);
+            DataGridView grid = OpenOn(251, 7, "2003-07-10");
             int col = grid.Columns["调整日期"].Index;
             grid.CurrentCell = grid[col, 0];
             typeof(DataGridView).GetMethod("OnCellClick", Hidden).Invoke(grid, new object[] { new DataGridViewCellEventArgs(col, 0) });
@@ -205,8 +203,8 @@ namespace GuaZhangQueR.Tests
             col2.SetValue(uc, 7);
             uc.readConfig();
             Assert.Equal(1, col2.GetValue(uc));
-            string dir = Directory.GetCurrentDirectory();
-            Directory.SetCurrentDirectory(Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString())).FullName);
+            string dir = Directory.GetCurrentDirectory(), temp = Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString())).FullName;
+            Directory.SetCurrentDirectory(temp);
             try
             {
                 File.WriteAllText("config.txt", "3,x");
@@ -217,6 +215,7 @@ namespace GuaZhangQueR.Tests
             finally
             {
                 Directory.SetCurrentDirectory(dir);
+                Directory.Delete(temp, true);
             }
         }
     }

@@ -133,7 +133,7 @@ namespace GuaZhangQueR.SqlServer
             Procedure proc;
             lock (db.Procedures)
                 if (!db.Procedures.TryGetValue(Key(name), out proc)) throw new Exception("Could not find stored procedure '" + name + "'.");
-            string missing = proc.Parameters.FirstOrDefault(p => !values.Keys.Any(k => string.Equals(k, p, StringComparison.OrdinalIgnoreCase)));
+            string missing = proc.Parameters.FirstOrDefault(p => !values.ContainsKey(p));
             if (missing != null) throw new Exception("Procedure or function '" + name + "' expects parameter '" + missing + "', which was not supplied.");
             return Split(proc.Body).Select(sql => Execute(sql, values));
         }
@@ -142,7 +142,9 @@ namespace GuaZhangQueR.SqlServer
         {
             using (var cmd = new SqliteCommand(sql, conn))
             {
-                foreach (var v in values) cmd.Parameters.AddWithValue(v.Key, v.Value);
+                object value;
+                foreach (string name in Regex.Matches(sql, @"@\w+").Cast<Match>().Select(p => p.Value).Distinct(StringComparer.OrdinalIgnoreCase))
+                    if (values.TryGetValue(name, out value)) cmd.Parameters.AddWithValue(name, value);
                 using (SqliteDataReader r = cmd.ExecuteReader())
                 {
                     var res = new Result();
@@ -554,8 +556,8 @@ namespace GuaZhangQueR.SqlServer
                     r.ReadByte();
                     values.Add(new KeyValuePair<string, object>(parameter, Value(r)));
                 }
-                if (name != "sp_executesql") return session.Call(name, values.ToDictionary(v => v.Key, v => v.Value));
-                return session.Run((string)values[0].Value, values.Skip(2).ToDictionary(v => v.Key, v => v.Value));
+                if (name != "sp_executesql") return session.Call(name, values.ToDictionary(v => v.Key, v => v.Value, StringComparer.OrdinalIgnoreCase));
+                return session.Run((string)values[0].Value, values.Skip(2).ToDictionary(v => v.Key, v => v.Value, StringComparer.OrdinalIgnoreCase));
             }, 0xFF, w);
             if (ok)
             {
@@ -628,6 +630,13 @@ namespace GuaZhangQueR.SqlServer
                 var text = new MemoryStream();
                 for (uint n; (n = r.ReadUInt32()) != 0;) text.Write(r.ReadBytes((int)n), 0, (int)n);
                 return enc.GetString(text.ToArray());
+            }
+            if (type == 0x63 || type == 0x23)
+            {
+                r.ReadInt32();
+                r.ReadBytes(5);
+                int len = r.ReadInt32();
+                return len < 0 ? (object)DBNull.Value : (type == 0x63 ? Encoding.Unicode : Tokens.Ansi).GetString(r.ReadBytes(len));
             }
             if (type == 0x28)
             {
