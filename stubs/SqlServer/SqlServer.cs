@@ -357,7 +357,7 @@ namespace GuaZhangQueR.SqlServer
             {
                 type = 0x26;
                 length = (byte)(t == typeof(byte) ? 1 : t == typeof(short) ? 2 : 4);
-                if (t == typeof(long) && (declared.Contains("big") || values.Any(v => (long)v < int.MinValue || (long)v > int.MaxValue))) length = 8;
+                if (t == typeof(long) && (declared.Contains("big") || values.Any(v => Convert.ToInt64(v) != (int)Convert.ToInt64(v)))) length = 8;
             }
             else if (t == typeof(double) || t == typeof(float)) { type = 0x6D; length = 8; }
             else if (t == typeof(decimal))
@@ -365,7 +365,7 @@ namespace GuaZhangQueR.SqlServer
                 type = 0x6A;
                 length = 17;
                 Match m = Regex.Match(declared, @",\s*(\d+)\s*\)");
-                scale = m.Success ? byte.Parse(m.Groups[1].Value) : values.Select(v => (byte)(decimal.GetBits((decimal)v)[3] >> 16)).DefaultIfEmpty().Max();
+                scale = m.Success ? byte.Parse(m.Groups[1].Value) : values.Select(v => (byte)(decimal.GetBits(Convert.ToDecimal(v))[3] >> 16)).DefaultIfEmpty().Max();
             }
             else if (t == typeof(DateTime)) { type = declared.StartsWith("datetime") || !declared.StartsWith("date") ? (byte)0x6F : (byte)0x28; length = 8; }
             else { type = 0xE7; length = (byte)(values.Any(v => v.ToString().Length > 4000) ? 0xFF : 0); }
@@ -407,7 +407,7 @@ namespace GuaZhangQueR.SqlServer
                     break;
                 case 0x6D: w.Write((byte)8); w.Write(Convert.ToDouble(v)); break;
                 case 0x6A:
-                    decimal d = decimal.Truncate(Math.Round((decimal)v, scale) * (decimal)Math.Pow(10, scale));
+                    decimal d = decimal.Truncate(Math.Round(Convert.ToDecimal(v), scale) * (decimal)Math.Pow(10, scale));
                     int[] bits = decimal.GetBits(d);
                     w.Write((byte)17);
                     w.Write((byte)(d < 0 ? 0 : 1));
