@@ -110,7 +110,7 @@ namespace GuaZhangQueR.SqlServer
             conn = db.Open();
         }
 
-        public static string Key(string name)
+        static string Key(string name)
         {
             return Regex.Replace(name, @"^\[?dbo\]?\.|[\[\]]", "").ToLowerInvariant();
         }
