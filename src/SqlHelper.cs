@@ -94,6 +94,8 @@ namespace UFIDA.U8.Portal.GuaZhangQueR
             }
             catch (System.Exception ex)
             {
+                // No reader exists on this path to close the connection, so it is released here.
+                conn.Dispose();
                 throw new Exception("执行方法 public static object GetSingleResult(string sql)发生异常：" + ex.Message);
             }
         }

@@ -367,9 +367,10 @@ namespace UFIDA.U8.Portal.GuaZhangQueR
 
         private void dgv_update_CellClick(object sender, DataGridViewCellEventArgs e)
         {
-            // The picker is placed over the clicked date cell and sized to fit it. Scrolling or
-            // resizing a column hides it, because its position would no longer match the cell.
-            if (e.ColumnIndex == dgv_update.Columns["调整日期"].Index)
+            // The picker is placed over the clicked date cell and sized to fit it; a click on the
+            // column's header (row -1) hides it. Scrolling or resizing a column hides it, because
+            // its position would no longer match the cell.
+            if (e.ColumnIndex == dgv_update.Columns["调整日期"].Index && e.RowIndex >= 0)
             {
                 // A DBNull value turns into "" through ToString, so an empty cell leaves the
                 // picker showing its last value.
@@ -387,7 +388,7 @@ namespace UFIDA.U8.Portal.GuaZhangQueR
 
         private void dgv_update_CellMouseDown(object sender, DataGridViewCellMouseEventArgs e)
         {
-            if (e.ColumnIndex == dgv_update.Columns["调整日期"].Index)
+            if (e.ColumnIndex == dgv_update.Columns["调整日期"].Index && e.RowIndex >= 0)
             {
                 if (e.Button == MouseButtons.Right)
                 {

@@ -152,9 +152,14 @@ namespace GuaZhangQueR.Tests
         {
             DataGridView grid = OpenOn(241, 6, "2003-06-10");
             int col = grid.Columns["调整日期"].Index;
+            var menu = (ContextMenuStrip)typeof(UCyj).GetField("dgv_menu", Hidden).GetValue(uc);
+            // The column's header first, as Windows raises it (Mono raises no cell event there):
+            // it has no cell to clear.
+            typeof(UCyj).GetMethod("dgv_update_CellMouseDown", Hidden).Invoke(uc, new object[] { grid,
+                new DataGridViewCellMouseEventArgs(col, -1, 5, 5, new MouseEventArgs(MouseButtons.Right, 1, 5, 5, 0)) });
+            Assert.False(menu.Visible);
             typeof(DataGridView).GetMethod("OnCellMouseDown", Hidden).Invoke(grid, new object[] {
                 new DataGridViewCellMouseEventArgs(col, 0, 5, 5, new MouseEventArgs(MouseButtons.Right, 1, 5, 5, 0)) });
-            var menu = (ContextMenuStrip)typeof(UCyj).GetField("dgv_menu", Hidden).GetValue(uc);
             Assert.True(menu.Visible);
             menu.Items["clearDate"].PerformClick();
             Assert.Equal("", grid[col, 0].Value);
@@ -168,9 +173,14 @@ namespace GuaZhangQueR.Tests
         {
             DataGridView grid = OpenOn(251, 7, "2003-07-10");
             int col = grid.Columns["调整日期"].Index;
+            DateTimePicker picker = grid.Controls.OfType<DateTimePicker>().Single();
+            // The column's header, clicked while a name cell is current, as Windows raises it,
+            // shows no picker.
+            grid.CurrentCell = grid["供应商名称", 0];
+            typeof(UCyj).GetMethod("dgv_update_CellClick", Hidden).Invoke(uc, new object[] { grid, new DataGridViewCellEventArgs(col, -1) });
+            Assert.False(picker.Visible);
             grid.CurrentCell = grid[col, 0];
             typeof(DataGridView).GetMethod("OnCellClick", Hidden).Invoke(grid, new object[] { new DataGridViewCellEventArgs(col, 0) });
-            DateTimePicker picker = grid.Controls.OfType<DateTimePicker>().Single();
             Assert.True(picker.Visible);
             Assert.Equal(new DateTime(2003, 7, 10), picker.Value.Date);
             picker.Value = new DateTime(2003, 7, 21);
