@@ -466,10 +466,8 @@ namespace UFIDA.U8.Portal.GuaZhangQueR
         {
             // Formula is split on '|': even positions are literal text, odd positions are
             // attribute names of xmlRow.
-            String Catstrsql;
             string formula1 = "";
-            Catstrsql = Formula;
-            String[] cs = Catstrsql.Split('|');
+            String[] cs = Formula.Split('|');
             // Example: "|iQuantity|*|iUnitPrice|" splits into "", "iQuantity", "*", "iUnitPrice",
             // "". With iQuantity="3" and iUnitPrice="2.5" this builds "3*2.5", which evaluates to
             // 7.5.
@@ -479,18 +477,18 @@ namespace UFIDA.U8.Portal.GuaZhangQueR
                 {
                     // A missing attribute also yields "" from GetAttribute, so missing and blank
                     // values both count as 0 and keep the expression well-formed.
-                    if (xmlRow.GetAttribute(cs[i].ToString()).Trim() == "")
+                    if (xmlRow.GetAttribute(cs[i]).Trim() == "")
                     {
                         formula1 += "0";
                     }
                     else
                     {
-                        formula1 += xmlRow.GetAttribute(cs[i].ToString());
+                        formula1 += xmlRow.GetAttribute(cs[i]);
                     }
                 }
                 else
                 {
-                    formula1 += cs[i].ToString();
+                    formula1 += cs[i];
                 }
             }
             DataTable dt = new DataTable();
@@ -510,20 +508,18 @@ namespace UFIDA.U8.Portal.GuaZhangQueR
         /// <returns>返回计算结果</returns>
         public static string GetFormula(MSXML2.IXMLDOMNode xmlRow, string Formula)
         {
-            String Catstrsql;
             string formula1 = "";
-            Catstrsql = Formula;
             // The node must be an element; the cast throws for any other kind of node.
             MSXML2.IXMLDOMElement xme = (MSXML2.IXMLDOMElement)xmlRow;
 
-            String[] cs = Catstrsql.Split('|');
+            String[] cs = Formula.Split('|');
             for (int i = 0; i < cs.Count(); i++)
             {
                 if (i % 2 == 1)
                 {
                     // Unlike the XmlElement overload, a missing attribute here comes back from
                     // getAttribute as null, so ToString throws instead of giving 0.
-                    if (xme.getAttribute(cs[i].ToString()).ToString().Trim() == "")
+                    if (xme.getAttribute(cs[i]).ToString().Trim() == "")
                     {
                         formula1 += "0";
                     }
@@ -531,12 +527,12 @@ namespace UFIDA.U8.Portal.GuaZhangQueR
                     {
                         // Trimmed before it is inserted, which the XmlElement overload does not
                         // do.
-                        formula1 += xme.getAttribute(cs[i].ToString()).ToString().Trim();
+                        formula1 += xme.getAttribute(cs[i]).ToString().Trim();
                     }
                 }
                 else
                 {
-                    formula1 += cs[i].ToString();
+                    formula1 += cs[i];
                 }
             }
             DataTable dt = new DataTable();
