@@ -105,7 +105,7 @@ namespace UFIDA.U8.Portal.GuaZhangQueR
         /// </summary>
         private void dtp_TextChange(object sender, EventArgs e)
         {
-            this.dgv_update.CurrentCell.Value = dtp.Text.ToString();
+            this.dgv_update.CurrentCell.Value = dtp.Text;
         }
 
         private void InitGys()
@@ -163,8 +163,7 @@ namespace UFIDA.U8.Portal.GuaZhangQueR
         //查询方法
         private void btn_query_Click(object sender, EventArgs e)
         {
-            DataTable dt = LoadProcData();
-            DataTableUj = dt;
+            DataTableUj = LoadProcData();
             this.dgv_update.DataSource = DataTableUj;
             // Every column is locked first, and then only the two adjustment columns are unlocked
             // below.
@@ -273,7 +272,7 @@ namespace UFIDA.U8.Portal.GuaZhangQueR
                     paras.Add(sp);
                     paras.Add(sp2);
                 }
-                int m = SqlHelper.ExecuteNonQuery(SqlHelper.ConnectionString, sb.ToString(), paras.ToArray());
+                SqlHelper.ExecuteNonQuery(SqlHelper.ConnectionString, sb.ToString(), paras.ToArray());
                 // The pending list is cleared before re-querying, so that rows reloaded from the
                 // database are not queued again.
                 listupdates.Clear();
