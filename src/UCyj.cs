@@ -96,14 +96,14 @@ namespace UFIDA.U8.Portal.GuaZhangQueR
             dtp.Visible = false;
             dtp.Format = DateTimePickerFormat.Custom;
             dtp.CustomFormat = "yyyy-MM-dd";
-            dtp.ValueChanged += new EventHandler(dtp_TextChange);
+            dtp.ValueChanged += new EventHandler(dtp_ValueChanged);
         }
 
         /// <summary>
         /// Copies the picker's text into the current cell on every change, which raises
         /// CellValueChanged and queues the row.
         /// </summary>
-        private void dtp_TextChange(object sender, EventArgs e)
+        private void dtp_ValueChanged(object sender, EventArgs e)
         {
             this.dgv_update.CurrentCell.Value = dtp.Text;
         }
@@ -291,21 +291,21 @@ namespace UFIDA.U8.Portal.GuaZhangQueR
             string id = view["id", e.RowIndex].Value.ToString();
             // If the row is already pending it is reused, so its stored values are replaced by the
             // current cell contents.
-            clsUpdateRow andRow = this.listupdates.Find(l => l.id == id);
-            if (andRow == null)
+            clsUpdateRow updateRow = this.listupdates.Find(l => l.id == id);
+            if (updateRow == null)
             {
-                andRow = new clsUpdateRow();
+                updateRow = new clsUpdateRow();
             }
-            andRow.id = id;
+            updateRow.id = id;
             // Both editable cells are read every time, so a change to either one stores the row's
             // complete date and amount pair.
-            string testnumber = this.ValidateCol(view["调整日期", e.RowIndex].Value);//作保存时的“调整日期”条件
-            string testnumber2 = this.ValidateCol(view["调整金额", e.RowIndex].Value);
+            string tzdate = this.ValidateCol(view["调整日期", e.RowIndex].Value);//作保存时的“调整日期”条件
+            string tzmoney = this.ValidateCol(view["调整金额", e.RowIndex].Value);
             //日期/金额输入是否合法验证
-            if (testnumber != "")
+            if (tzdate != "")
             {
                 DateTime newDt = DateTime.Now;
-                if (!DateTime.TryParse(testnumber, out newDt))
+                if (!DateTime.TryParse(tzdate, out newDt))
                 {
                     MessageBox.Show("日期输入不正确");
                     // On invalid input the row is not queued, but the typed value stays in the
@@ -313,21 +313,21 @@ namespace UFIDA.U8.Portal.GuaZhangQueR
                     return;
                 }
             }
-            if (testnumber2 != "")
+            if (tzmoney != "")
             {
                 double dbTest = 0;
-                if (!double.TryParse(testnumber2, out dbTest))
+                if (!double.TryParse(tzmoney, out dbTest))
                 {
                     MessageBox.Show("请输入有效数字");
                     return;
                 }
             }
-            andRow.data1 = testnumber;
-            andRow.data2 = testnumber2;
+            updateRow.data1 = tzdate;
+            updateRow.data2 = tzmoney;
             // Add runs even when Find returned an existing entry, so one row can appear in the
             // list more than once. Save then issues an UPDATE for each entry; all entries point to
             // the same object, so they write identical values.
-            this.listupdates.Add(andRow);
+            this.listupdates.Add(updateRow);
 
 
         }
